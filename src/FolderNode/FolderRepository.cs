@@ -255,11 +255,15 @@ namespace DataAccessLayer.FolderNode
         {
             using var dbContext = new InfocenterDbContext(EFConnectionString);
             {
-                // Files are not loaded here, so their deletion depends on EF's behaviour for an
-                // optional relationship: the file rows are orphaned, not removed.
-                var subNodes = dbContext.Folders;
+                // Files are loaded and deleted with their folders, so no file row keeps pointing
+                // at a removed folder.
+                var subNodes = dbContext.Folders.Include("DiskFiles");
                 foreach (var subNode in await subNodes.ToListAsync())
                 {
+                    foreach (var file in subNode.DiskFiles.ToList())
+                    {
+                        dbContext.Entry(file).State = EntityState.Deleted;
+                    }
                     dbContext.Folders.Remove(subNode);
                 }
                 return await dbContext.SaveChangesAsync();
