@@ -18,14 +18,17 @@ namespace DataAccessLayer.FolderNode
         //修改数据库文件夹结点的路径
         public async Task UpdateNodePathsAsync(string oldPath, string newPath)
         {
+            if (string.IsNullOrEmpty(oldPath))
+                return;
             using var dbContext = new InfocenterDbContext(EFConnectionString);
             {
-                // StartsWith matches by prefix, so renaming "a/b" also catches "a/bc". Replace
-                // swaps every occurrence: with old "a" and new "x", "a/ba" becomes "x/bx".
-                var needChangePathItems = dbContext.Folders.Where(item => item.Path.StartsWith(oldPath));
+                // The folder itself and the folders below it ("a" and "a/..." but not "ab" or
+                // "A/...": substr compares case, where StartsWith's LIKE would not) get the new
+                // path in front; the rest of each path stays as it was.
+                var needChangePathItems = dbContext.Folders.Where(item => item.Path == oldPath || item.Path.Substring(0, oldPath.Length + 1) == oldPath + "/");
                 foreach (var item in await needChangePathItems.ToListAsync())
                 {
-                    item.Path = item.Path.Replace(oldPath, newPath);
+                    item.Path = newPath + item.Path.Substring(oldPath.Length);
                 }
                 await dbContext.SaveChangesAsync();
             }
@@ -211,11 +214,13 @@ namespace DataAccessLayer.FolderNode
         //输入一个项目的xml的folder元素结点的路径，删除对应路径下的数据库记录
         public async Task<int> DeleteFolderDBAndItsChildByPathAsync(string path)
         {
+            if (string.IsNullOrEmpty(path))
+                return 0;
             using var dbContext = new InfocenterDbContext(EFConnectionString);
             {
-                // Prefix match on the path, with the same sibling-prefix reach as the rename; an
-                // empty path deletes every folder.
-                var subNodes = dbContext.Folders.Include("DiskFiles").Where(folder => folder.Path.StartsWith(path));
+                // The folder and the folders below it, matched as in the rename; an empty path
+                // deletes nothing.
+                var subNodes = dbContext.Folders.Include("DiskFiles").Where(folder => folder.Path == path || folder.Path.Substring(0, path.Length + 1) == path + "/");
                 foreach (var subNode in await subNodes.ToListAsync())
                 {
                     //手动级联删除文件记录

@@ -117,17 +117,18 @@ namespace DataAccessLayer.Tests
         public async Task AFolderAndItsChildren_AreMovedToANewPath_ThenDeletedWithTheirFiles()
         {
             using var db = new TestDatabase();
-            var repository = await RepositoryWithFolders(db, "/a", "/a/b", "/a/c", "/d");
+            var repository = await RepositoryWithFolders(db, "/a", "/a/b", "/a/b/a", "/a/c", "/ab", "/xy", "/X/y");
 
             await repository.UpdateNodePathsAsync("/a", "/x");
-            Assert.Equal(new[] { "/d", "/x", "/x/b", "/x/c" }, (await repository.GetAllFolderWithoutItsDiskFileAsync()).Select(f => f.Path).OrderBy(p => p));
+            Assert.Equal(new[] { "/X/y", "/ab", "/x", "/x/b", "/x/b/a", "/x/c", "/xy" }, (await repository.GetAllFolderWithoutItsDiskFileAsync()).Select(f => f.Path).OrderBy(p => p, StringComparer.Ordinal));
             Assert.Single(await repository.GetFileInfosOfFolderAsync("/x/b"));
 
             Assert.Equal(2, await repository.DeleteFolderDBAsync("/x/c"));
+            Assert.Equal((6, 6), await CountRows(db));
+            Assert.Equal(6, await repository.DeleteFolderDBAndItsChildByPathAsync("/x"));
+            Assert.Equal(0, await repository.DeleteFolderDBAndItsChildByPathAsync(""));
+            Assert.Equal(new[] { "/X/y", "/ab", "/xy" }, (await repository.GetAllFolderWithoutItsDiskFileAsync()).Select(f => f.Path).OrderBy(p => p, StringComparer.Ordinal));
             Assert.Equal((3, 3), await CountRows(db));
-            Assert.Equal(4, await repository.DeleteFolderDBAndItsChildByPathAsync("/x"));
-            Assert.Equal("/d", Assert.Single(await repository.GetAllFolderWithoutItsDiskFileAsync()).Path);
-            Assert.Equal((1, 1), await CountRows(db));
         }
 
         [Fact]
