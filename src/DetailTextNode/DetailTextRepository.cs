@@ -102,14 +102,16 @@ namespace DataAccessLayer.DetailTextNode
         //Path处理
         public async Task UpdateNodePathsAsync(string oldPath, string newPath)
         {
+            if (string.IsNullOrEmpty(oldPath))
+                return;
             using var dbContext = new InfocenterDbContext(EFConnectionString);
             {
-                // Same prefix and Replace-everywhere behaviour as the folder rename; the two
+                // Same node-and-children match and prefix swap as the folder rename; the two
                 // renames run in separate contexts, so one can succeed without the other.
-                var needChangePathItems = dbContext.DetailTexts.Where(item => item.Path.StartsWith(oldPath));
+                var needChangePathItems = dbContext.DetailTexts.Where(item => item.Path == oldPath || item.Path.Substring(0, oldPath.Length + 1) == oldPath + "/");
                 foreach (var item in await needChangePathItems.ToListAsync())
                 {
-                    item.Path = item.Path.Replace(oldPath, newPath);
+                    item.Path = newPath + item.Path.Substring(oldPath.Length);
                 }
                 await dbContext.SaveChangesAsync();
             }
@@ -118,11 +120,13 @@ namespace DataAccessLayer.DetailTextNode
         //删除某个结点包括其子结点的数据
         public async Task<int> DeleteNodeAndItsChildAsync(string nodePath)
         {
+            if (string.IsNullOrEmpty(nodePath))
+                return 0;
             using var dbContext = new InfocenterDbContext(EFConnectionString);
             {
-                // LIKE with a trailing % is a prefix match; any % or _ inside nodePath acts as a
-                // wildcard, and in SQLite LIKE ignores ASCII case.
-                int row = await dbContext.Database.ExecuteSqlRawAsync("Delete from DetailText where Path like {0}", nodePath + "%");
+                // The node's own path, and the paths that start with it and "/", compared as
+                // plain text; an empty path deletes nothing.
+                int row = await dbContext.Database.ExecuteSqlRawAsync("Delete from DetailText where Path = {0} or substr(Path, 1, length({1})) = {1}", nodePath, nodePath + "/");
                 return row;
             }
         }

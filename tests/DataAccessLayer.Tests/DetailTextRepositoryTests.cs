@@ -60,14 +60,19 @@ namespace DataAccessLayer.Tests
             using var db = new TestDatabase();
             var repository = new DetailTextRepository(db.EFConnectionString);
             await repository.CreateAsync(Note("/a", "node"));
-            await repository.CreateAsync(Note("/a/b", "child"));
-            await repository.CreateAsync(Note("/c", "other"));
+            await repository.CreateAsync(Note("/a/b/a", "child"));
+            await repository.CreateAsync(Note("/ab", "sibling"));
+            await repository.CreateAsync(Note("/A/b", "case"));
+            await repository.CreateAsync(Note("/_", "other"));
+            await repository.CreateAsync(Note("/_b", "another"));
 
             await repository.UpdateNodePathsAsync("/a", "/x");
-            Assert.Equal(new[] { "/c", "/x", "/x/b" }, (await repository.GetAllAsync()).Select(n => n.Path).OrderBy(p => p));
+            Assert.Equal(new[] { "/A/b", "/_", "/_b", "/ab", "/x", "/x/b/a" }, (await repository.GetAllAsync()).Select(n => n.Path).OrderBy(p => p, StringComparer.Ordinal));
 
+            Assert.Equal(1, await repository.DeleteNodeAndItsChildAsync("/_"));
             Assert.Equal(2, await repository.DeleteNodeAndItsChildAsync("/x"));
-            Assert.Equal(new[] { "/c" }, (await repository.GetAllAsync()).Select(n => n.Path));
+            Assert.Equal(0, await repository.DeleteNodeAndItsChildAsync(""));
+            Assert.Equal(new[] { "/A/b", "/_b", "/ab" }, (await repository.GetAllAsync()).Select(n => n.Path).OrderBy(p => p, StringComparer.Ordinal));
         }
     }
 }
