@@ -58,14 +58,14 @@ namespace DataAccessLayer.DetailTextNode
             using (var dbContext = new InfocenterDbContext(EFConnectionString))
             {
                 // This is a synchronous query inside an async method.
-                var dbObjTouppdate = dbContext.DetailTexts.FirstOrDefault(o => o.ID == dbObj.ID);
-                if(dbObjTouppdate != null)
+                var dbObjToUpdate = dbContext.DetailTexts.FirstOrDefault(o => o.ID == dbObj.ID);
+                if(dbObjToUpdate != null)
                 {
-                    dbObjTouppdate.ModifyTime = dbObj.ModifyTime;
+                    dbObjToUpdate.ModifyTime = dbObj.ModifyTime;
                     // Path is overwritten too, so callers must pass the current path.
-                    dbObjTouppdate.Path = dbObj.Path;
-                    dbObjTouppdate.RTFText = dbObj.RTFText;
-                    dbObjTouppdate.Text = dbObj.Text;
+                    dbObjToUpdate.Path = dbObj.Path;
+                    dbObjToUpdate.RTFText = dbObj.RTFText;
+                    dbObjToUpdate.Text = dbObj.Text;
                     return await dbContext.SaveChangesAsync();
                 }
                 return 0;
