@@ -81,12 +81,7 @@ namespace DataAccessLayer.DetailTextNode
             }
             using var dbContext = new InfocenterDbContext(EFConnectionString);
             {
-                var data = await dbContext.DetailTexts.FirstOrDefaultAsync(o => o.Path == nodePath);
-                if (data != null)
-                {
-                    return data;
-                }
-                return null;
+                return await dbContext.DetailTexts.FirstOrDefaultAsync(o => o.Path == nodePath);
             }
         }
 
@@ -126,8 +121,7 @@ namespace DataAccessLayer.DetailTextNode
             {
                 // The node's own path, and the paths that start with it and "/", compared as
                 // plain text; an empty path deletes nothing.
-                int row = await dbContext.Database.ExecuteSqlRawAsync("Delete from DetailText where Path = {0} or substr(Path, 1, length({1})) = {1}", nodePath, nodePath + "/");
-                return row;
+                return await dbContext.Database.ExecuteSqlRawAsync("Delete from DetailText where Path = {0} or substr(Path, 1, length({1})) = {1}", nodePath, nodePath + "/");
             }
         }
     }

@@ -106,8 +106,7 @@ namespace DataAccessLayer.FolderNode
                 {
                     // Files are loaded with their content, so this can be large; the method below
                     // avoids that.
-                    var folder = await dbContext.Folders.Include("DiskFiles").FirstOrDefaultAsync(p => p.Path == path);
-                    return folder;
+                    return await dbContext.Folders.Include("DiskFiles").FirstOrDefaultAsync(p => p.Path == path);
                 }
             }
         }
@@ -123,8 +122,7 @@ namespace DataAccessLayer.FolderNode
             {
                 using var dbContext = new InfocenterDbContext(EFConnectionString);
                 {
-                    var folder = await dbContext.Folders.FirstOrDefaultAsync(p => p.Path == path);
-                    return folder;
+                    return await dbContext.Folders.FirstOrDefaultAsync(p => p.Path == path);
                 }
             }
         }
