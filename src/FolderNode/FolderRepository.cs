@@ -77,7 +77,6 @@ namespace DataAccessLayer.FolderNode
             {
                 return await dbContext.Folders
                      .Include("DiskFiles") // 关联相关DiskFiles
-                     .Select(folder => folder)
                      .ToListAsync();
             }
         }
@@ -88,7 +87,6 @@ namespace DataAccessLayer.FolderNode
             using var dbContext = new InfocenterDbContext(EFConnectionString);
             {
                 return await dbContext.Folders
-                    .Select(folder => folder)
                     .ToListAsync();
             }
         }
