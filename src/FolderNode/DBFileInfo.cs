@@ -37,16 +37,16 @@ namespace DataAccessLayer.FolderNode
             }
         }
 
-        private DateTime _time;
+        private DateTime _addTime;
         public DateTime AddTime
         {
             get
             {
-                return _time;
+                return _addTime;
             }
             set
             {
-                _time = value; OnPropertyChanged("AddTime");
+                _addTime = value; OnPropertyChanged("AddTime");
             }
         }
 
